@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Applies Letter.Color to this Image whenever GetPuzzleColor.Event is raised; every instance
+/// subscribes once in Awake.
+/// </summary>
+public class GetPuzzleColor : MonoBehaviour
+{
+    public static System.Action Event = () => { };
+
+    private Image image;
+
+    protected void Awake()
+    {
+        this.image = this.GetComponent<Image>();
+        GetPuzzleColor.Event += new System.Action(this.Get);
+    }
+
+    private void Get()
+    {
+        this.image.color = Letter.Color;
+    }
+}

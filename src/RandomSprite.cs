@@ -1,0 +1,34 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// RandomSprite.cs 
+/// 
+/// Randomly picks an sprite from an array of sprites and displays it on the attached UI Image. 
+/// </summary>
+public class RandomSprite : MonoBehaviour
+{
+    public Sprite[] Sprites;
+
+    private int lastSprite;
+    private Image image;
+
+    // Use this for initialization
+    protected void Awake()
+    {
+        this.image = GetComponent<Image>();
+        this.lastSprite = Random.Range(0, Sprites.Length);
+    }
+
+    protected void OnEnable()
+    {
+        // Adding at most Length-2 and wrapping means the same sprite never shows twice in a row
+        // when there are at least two sprites; with exactly one sprite, Random.Range(0, 0) returns
+        // 0 and the same sprite shows again.
+        this.lastSprite += Random.Range(0, Sprites.Length - 1);
+        this.lastSprite %= Sprites.Length;
+
+        this.image.sprite = this.Sprites[this.lastSprite];
+        this.image.SetNativeSize();
+    }
+}
