@@ -153,7 +153,8 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 			return;
 		}
 
-		var directories = Directory.GetDirectories(filesLoc);
+		// Sorted, as the folders' number prefixes give the order; the file system's order is not.
+		var directories = Directory.GetDirectories(filesLoc).OrderBy(d => d, System.StringComparer.Ordinal).ToArray();
 		Instance.Folders = new PuzzleFolder[directories.Length];
 
 		for (int i = 0; i < directories.Length; i++)
@@ -168,7 +169,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 			name = name[0].ToString().ToUpper() + name.Substring(1).ToLower();
 			puzzleFolder.Name = name;
 
-			var files = Directory.GetFiles(folder).ToList();
+			var files = Directory.GetFiles(folder).OrderBy(f => f, System.StringComparer.Ordinal).ToList();
 			// Files are swapped in place for puzzle strings; a file holding several puzzles
 			// inserts the extras after it and moves j past them, so they are not read again as
 			// paths.

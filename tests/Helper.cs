@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Drives the scene that the player builds, the way its console does.
+public static class Play
+{
+  // A fresh scene from cleared PlayerPrefs.
+  public static void Start(params string[] args)
+  {
+    typeof(LetterScaler).GetField("_grid", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+    Player.Load(args, () => { PlayerPrefs.DeleteAll(); Scene.Build(); });
+  }
+
+  // The same scene again from what was saved, as a restart of the player.
+  public static void Restart()
+  {
+    Player.Load(new string[0], Scene.Build);
+  }
+
+  public static string Run(params string[] commands)
+  {
+    var output = new StringWriter();
+    var console = Console.Out;
+    Console.SetOut(output);
+    try
+    {
+      foreach (var command in commands)
+        Player.Execute(command);
+    }
+    finally
+    {
+      Console.SetOut(console);
+    }
+    return output.ToString();
+  }
+}
