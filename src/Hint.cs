@@ -5,7 +5,8 @@ using UnityEngine;
 [System.Serializable]
 public class SerializableHint
 {
-    public List<KeyValuePair<int, int>> Letters;
+    // Letter coordinates as Key = x, Value = y; XML keeps these, not KeyValuePair's.
+    public List<PuzzleLoader.SolvedCount> Letters;
     public string Word;
     public int Index;
     public string Suggested;

@@ -103,7 +103,7 @@ public class HintManager : Singleton<HintManager>
                 for (int i = 0; i < hint.Letters.Count; i++)
                 {
                     Letter letter = hint.Letters[i];
-                    KeyValuePair<int, int> savedLetter = saved.Letters[i];
+                    PuzzleLoader.SolvedCount savedLetter = saved.Letters[i];
                     if (letter.GetX() != savedLetter.Key
                         || letter.GetY() != savedLetter.Value)
                     {
@@ -144,10 +144,10 @@ public class HintManager : Singleton<HintManager>
             Index = this.currentHint.GetIndex(),
             Suggested = this.currentHint.GetSuggested()
         };
-        serializableHint.Letters = new List<KeyValuePair<int, int>>();
+        serializableHint.Letters = new List<PuzzleLoader.SolvedCount>();
         foreach (var letter in this.currentHint.Letters)
         {
-            serializableHint.Letters.Add(new KeyValuePair<int, int>(letter.GetX(), letter.GetY()));
+            serializableHint.Letters.Add(new PuzzleLoader.SolvedCount(letter.GetX(), letter.GetY()));
         }
 
         PuzzleManager.SavedPuzzle.Hint = serializableHint;

@@ -83,8 +83,8 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 	public void Awake()
 	{
 		// Each store falls back to an empty collection, so the first run starts with nothing
-		// solved.
-		_solved = "Solved".Load<HashSet<KeyValuePair<int, int>>>(new HashSet<KeyValuePair<int, int>>());
+		// solved. Pairs are kept as SolvedCount, since XML leaves KeyValuePair's read-only members out.
+		_solved = new HashSet<KeyValuePair<int, int>>("Solved".Load<SolvedCount[]>(new SolvedCount[] { }).Select(s => new KeyValuePair<int, int>(s.Key, s.Value)));
 
 		var loadedSolvedCount = "SolvedCount".Load<SolvedCount[]>(new SolvedCount[] { });
 		// ToDictionary throws on a repeated Key, so the saved arrays must hold each key once.
@@ -132,7 +132,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 	/// </summary>
 	protected void OnDestroy()
 	{
-		_solved.Save("Solved");
+		_solved.Select(k => new SolvedCount(k.Key, k.Value)).ToArray().Save("Solved");
 		_solvedCount.Keys.ToArray().Select(k => new SolvedCount(k, _solvedCount[k])).ToArray().Save("SolvedCount");
 		_solvedTimes.Keys.ToArray().Select(k => new SolvedTime(k, _solvedTimes[k])).ToArray().Save("SolvedTimes");
 	}

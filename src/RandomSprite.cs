@@ -22,10 +22,10 @@ public class RandomSprite : MonoBehaviour
 
     protected void OnEnable()
     {
-        // Adding at most Length-2 and wrapping means the same sprite never shows twice in a row
-        // when there are at least two sprites; with exactly one sprite, Random.Range(0, 0) returns
-        // 0 and the same sprite shows again.
-        this.lastSprite += Random.Range(0, Sprites.Length - 1);
+        // Adding 1 to Length-1 and wrapping means the same sprite never shows twice in a row
+        // when there are at least two sprites; with exactly one sprite, Random.Range(1, 1) returns
+        // 1 and the same sprite shows again.
+        this.lastSprite += Random.Range(1, Sprites.Length);
         this.lastSprite %= Sprites.Length;
 
         this.image.sprite = this.Sprites[this.lastSprite];

@@ -247,9 +247,8 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
     {
         while (true)
         {
-            // Waits a day plus one second of real time and then marks the word as not shown; the
-            // wait starts from launch, not from midnight.
-            float time = (float)DateTime.Now.AddDays(1).Subtract(DateTime.Now).TotalSeconds + 1;
+            // Waits until one second past the next midnight and then marks the word as not shown.
+            float time = (float)DateTime.Today.AddDays(1).Subtract(DateTime.Now).TotalSeconds + 1;
             yield return new WaitForSecondsRealtime(time);
             LayoutShowObjects(false);
         }
