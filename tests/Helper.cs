@@ -21,14 +21,15 @@ public static class Play
     Player.Load(new string[0], Scene.Build);
   }
 
-  public static string Run(params string[] commands)
+  // Console commands separated by '|'; returns what they print.
+  public static string Run(string commands)
   {
     var output = new StringWriter();
     var console = Console.Out;
     Console.SetOut(output);
     try
     {
-      foreach (var command in commands)
+      foreach (var command in commands.Split('|'))
         Player.Execute(command);
     }
     finally

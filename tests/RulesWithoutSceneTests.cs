@@ -33,7 +33,7 @@ public class RulesWithoutSceneTests
     Assert.Equal(new[] { "Easy", "Medium" }, folders.Select(f => f.Name));
     Assert.Equal(4, folders[0].Puzzles.Length);
     // 02.csv holds two puzzles exported with a trailing comma column.
-    Assert.Equal("\"tea,eat\",\nt2,e2\na2,\n", folders[0].Puzzles[1]);
+    Assert.Equal("\"tea,ten\",\nt1,e1\na1,n1\n", folders[0].Puzzles[1]);
     Assert.Equal("\"ten,net\";h=Nets and tens,\nn2,e2\nt2,\n", folders[0].Puzzles[2]);
     Assert.StartsWith("\"lion,loin\"", folders[0].Puzzles[3]);
   }

@@ -119,7 +119,7 @@ namespace UnityEngine
 
         static GameObject Find(string name, bool active, Type component = null)
         {
-            var found = Scene().FirstOrDefault(g => g.name == name && (!active || g.activeInHierarchy) && (component == null || g.comps.Any(component.IsInstanceOfType)));
+            var found = Scene().OrderBy(g => !g.activeInHierarchy).FirstOrDefault(g => g.name == name && (!active || g.activeInHierarchy) && (component == null || g.comps.Any(component.IsInstanceOfType)));
             if (found == null) Console.WriteLine("no " + (active ? "active " : "") + "object " + name);
             return found;
         }
