@@ -105,9 +105,9 @@ public class JobTests
     // A visit on a later day.
     PlayerPrefs.SetString("FirstTimeWordOfTheDay", "01/01/2000");
     Play.Restart();
-    var today = File.ReadAllLines(Application.dataPath + "/wordsoftheday.txt").First(l => l.StartsWith(DateTime.Today.ToString("MM'/'dd'/'yyyy")));
+    var today = File.ReadAllLines(Application.dataPath + "/wordsoftheday.txt").FirstOrDefault(l => l.StartsWith(DateTime.Today.ToString("MM'/'dd'/'yyyy")));
     var screen = Play.Run("click WordOfTheDay|show");
-    if (today.Contains(':'))
+    if (today?.Contains(':') == true)
       Assert.Contains("Word/Word: " + today.Split(',', 2)[1].Split(':')[0] + "\n", screen);
     else
       Assert.DoesNotContain("Word/Word:", screen);

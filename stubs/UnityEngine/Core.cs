@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public class Object
     {
-        [NonSerialized] internal bool destroyed;
+        internal bool destroyed;
         string objectName;
         public virtual string name { get => objectName; set => objectName = value; }
 
@@ -121,11 +121,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null)
         {
-            foreach (var b in comps.OfType<MonoBehaviour>().ToList())
-            {
-                var m = MonoBehaviour.Method(b.GetType(), methodName);
-                if (m != null) m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
+            foreach (var b in comps.OfType<MonoBehaviour>().ToList()) b.Call(methodName, value);
         }
 
         internal IEnumerable<GameObject> Tree() =>
@@ -162,7 +158,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        [NonSerialized] internal GameObject go;
+        internal GameObject go;
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
@@ -183,7 +179,6 @@ namespace UnityEngine
             for (var t = GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
                     var v = f.GetValue(from);
                     if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
                     else if (v is Events.UnityEventBase e) v = e.Copy();
@@ -199,7 +194,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        [NonSerialized] internal bool awoken, started;
+        internal bool awoken, started;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo Method(Type type, string name)
@@ -267,8 +262,8 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        [NonSerialized] internal Transform parentT;
-        [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
+        internal Transform parentT;
+        internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
 

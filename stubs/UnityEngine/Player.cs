@@ -20,7 +20,11 @@ namespace UnityEngine
         {
             Load(args, buildScene);
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit") Execute(line);
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                try { Execute(line); }
+                catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            }
         }
 
         // Ends any earlier scene, takes Unity's -screen-width/-screen-height, builds the scene and
