@@ -69,10 +69,16 @@ namespace UnityEngine
         public GameObject(string name = "New Game Object")
         {
             this.name = name;
-            var rect = new RectTransform();
-            rect.go = this;
-            comps.Add(rect);
+            Attach(new RectTransform());
             Player.roots.Add(this);
+        }
+
+        Component Attach(Component c)
+        {
+            c.go = this;
+            comps.Add(c);
+            if (c is MonoBehaviour b) Player.behaviours.Add(b);
+            return c;
         }
 
         public Transform transform => (Transform)comps[0];
@@ -102,14 +108,8 @@ namespace UnityEngine
         {
             foreach (RequireComponent need in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(need.m_Type0) == null) AddComponent(need.m_Type0);
-            var c = (Component)Activator.CreateInstance(type);
-            c.go = this;
-            comps.Add(c);
-            if (c is MonoBehaviour b)
-            {
-                Player.behaviours.Add(b);
-                if (activeInHierarchy) b.Wake();
-            }
+            var c = Attach((Component)Activator.CreateInstance(type));
+            if (c is MonoBehaviour b && activeInHierarchy) b.Wake();
             return c;
         }
 
@@ -144,13 +144,7 @@ namespace UnityEngine
             if (parent != null) copy.transform.SetParent(parent, false);
             map[transform] = copy.transform;
             foreach (var c in comps.Skip(1))
-            {
-                var cc = (Component)Activator.CreateInstance(c.GetType());
-                cc.go = copy;
-                copy.comps.Add(cc);
-                if (cc is MonoBehaviour b) Player.behaviours.Add(b);
-                map[c] = cc;
-            }
+                map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType()));
             foreach (var child in transform.children) child.gameObject.CopyTree(copy.transform, map);
             return copy;
         }
@@ -166,7 +160,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 
-        internal virtual void Kill()
+        internal void Kill()
         {
             if (!destroyed && this is MonoBehaviour b && b.awoken) b.Call("OnDestroy");
             destroyed = true;
@@ -174,7 +168,7 @@ namespace UnityEngine
 
         // Instantiate: serialized (public) fields are copied; references into the copied tree
         // point at the copies, and events are copied rather than shared.
-        internal virtual void CopyFields(Component from, Dictionary<Object, Object> map)
+        internal void CopyFields(Component from, Dictionary<Object, Object> map)
         {
             for (var t = GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
