@@ -8,6 +8,10 @@ using Xunit;
 // Drives the scene that the player builds, the way its console does.
 public static class Play
 {
+  // The traces that solve Easy1 and Easy2, each with the wait for the next puzzle to open.
+  public const string SolveEasy1 = "drag 00 10 11|drag 10 00 11|wait 4";
+  public const string SolveEasy2 = "drag 00 10 01|drag 00 10 11|wait 4";
+
   // A fresh scene from cleared PlayerPrefs.
   public static void Start(params string[] args)
   {

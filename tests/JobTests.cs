@@ -7,8 +7,7 @@ using Xunit;
 // One test a job of shared/JOBS.md, through the scene the player builds.
 public class JobTests
 {
-  const string Solve1 = "drag 00 10 11|drag 10 00 11|wait 4";
-  const string SolveEasy2To4 = "drag 00 10 01|drag 00 10 11|wait 4|drag 01 10 00|drag 00 10 01|wait 4|drag 00 10 01 11|drag 00 01 10 11|wait 4";
+  const string SolveEasy2To4 = Play.SolveEasy2 + "|drag 01 10 00|drag 00 10 01|wait 4|drag 00 10 01 11|drag 00 01 10 11|wait 4";
 
   [Fact]
   public void StartShowsADifficultyPerFolderWithLaterOnesLocked()
@@ -56,7 +55,7 @@ public class JobTests
   public void SolvingPuzzlesOpensTheNextAndFinishingADifficultyRewards()
   {
     Play.Start();
-    var screen = Play.Run("click Easy|click Easy1|" + Solve1 + "|show");
+    var screen = Play.Run("click Easy|click Easy1|" + Play.SolveEasy1 + "|show");
     Assert.Contains("Grid/00/Characters/Character: t", screen);
     screen = Play.Run("click Back|show");
     Assert.Contains("Easy1/Count: Solved", screen);

@@ -33,7 +33,7 @@ public class RuleTests
   {
     Play.Start();
     // Easy2: t1 e1 / a1 n1 with hints tea and ten; "ate" uses up tea's letters.
-    Play.Run("click Easy|click Easy1|drag 00 10 11|drag 10 00 11|wait 4|click HintButton");
+    Play.Run("click Easy|click Easy1|" + Play.SolveEasy1 + "|click HintButton");
     var hint = HintManager.GetInstance().HintText;
     Assert.EndsWith("  T", hint.text);
     Play.Run("drag 01 00 10");
@@ -59,14 +59,14 @@ public class RuleTests
   public void SolvedPuzzlesStaySolvedAfterARestartAndCountOnce()
   {
     Play.Start();
-    Play.Run("click Easy|click Easy1|drag 00 10 11|drag 10 00 11|wait 4|drag 00 10 01|drag 00 10 11|wait 4");
+    Play.Run("click Easy|click Easy1|" + Play.SolveEasy1 + "|" + Play.SolveEasy2);
     Play.Restart();
     var screen = Play.Run("click Easy|show");
     Assert.Contains("Easy2/Count: Solved", screen);
     Assert.Contains("[LevelMenu/Puzzles/Easy3]\n", screen);
     Assert.Contains("[LevelMenu/Puzzles/Easy4] (disabled)", screen);
 
-    Play.Run("click Easy2|drag 00 10 01|drag 00 10 11|wait 4|click Back|click Back");
+    Play.Run("click Easy2|" + Play.SolveEasy2 + "|click Back|click Back");
     Assert.Contains("Easy/Count: 2/4", Play.Run("show"));
   }
 
