@@ -179,7 +179,8 @@ public class HintManager : Singleton<HintManager>
 
         if (currentHint != null && previous < currentHint.GetIndex())
             Count--;
-        PuzzleManager.SavePuzzle();
+        // A null hint here means GetNewHint ended the puzzle, whose saved entry is gone for good.
+        if (currentHint != null) PuzzleManager.SavePuzzle();
         Analytics.CustomEvent("HintPressed", new Dictionary<string, object>
         {
             {"PuzzleID", PuzzleLoader.GetLastPuzzleIdForAnalytics()}

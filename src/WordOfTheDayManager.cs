@@ -165,6 +165,7 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
 
                 if (wordText && parts.Length > 0) wordText.text = parts[0];
                 if (definitionText && parts.Length > 1) definitionText.text = parts[1];
+                if (wordRootObject) wordRootObject.SetActive(true);
 
                 if (illustrationRootObject) illustrationRootObject.SetActive(false);
             }
@@ -186,6 +187,7 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
                     if (illustrationRectTransform)
                         illustrationRectTransform.sizeDelta = new Vector2(illustrationRectTransform.sizeDelta.x, illustrationRectTransform.sizeDelta.x * displayedIllustration.texture.height / displayedIllustration.texture.width);
                     if (illustrationImage) illustrationImage.sprite = displayedIllustration;
+                    if (illustrationRootObject) illustrationRootObject.SetActive(true);
                 }
             }
 

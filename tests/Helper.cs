@@ -25,6 +25,42 @@ public static class Play
     Player.Load(new string[0], Scene.Build);
   }
 
+  // Runs a test with a file of its own beside the program, then puts the shipped file back; a file
+  // that was not there goes with its folder.
+  public static void WithFile(string path, string text, Action test)
+  {
+    path = AppContext.BaseDirectory + path;
+    var shipped = File.Exists(path) ? File.ReadAllText(path) : null;
+    Directory.CreateDirectory(Path.GetDirectoryName(path));
+    File.WriteAllText(path, text);
+    try { test(); }
+    finally
+    {
+      if (shipped != null) File.WriteAllText(path, shipped);
+      else Directory.Delete(Path.GetDirectoryName(path), true);
+    }
+  }
+
+  // Words of the day dated around today: a picture two days back, then two words.
+  public static string WordsAroundToday()
+  {
+    string Day(int days) => DateTime.Today.AddDays(days).ToString("MM'/'dd'/'yyyy");
+    return Day(-2) + ",sunrise.png\n" + Day(-1) + ",serene:calm\n" + Day(0) + ",lucid:clear";
+  }
+
+  // The built player as a process of its own, so that what the native stand-in prints is seen.
+  public static string Process(string commands)
+  {
+    var start = new System.Diagnostics.ProcessStartInfo(Environment.ProcessPath, AppContext.BaseDirectory + "player.dll")
+      { RedirectStandardInput = true, RedirectStandardOutput = true };
+    using var player = System.Diagnostics.Process.Start(start);
+    player.StandardInput.Write(commands.Replace('|', '\n') + "\nquit\n");
+    player.StandardInput.Close();
+    var output = player.StandardOutput.ReadToEnd();
+    player.WaitForExit();
+    return output;
+  }
+
   // Console commands separated by '|'; returns what they print.
   public static string Run(string commands)
   {

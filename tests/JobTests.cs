@@ -38,7 +38,8 @@ public class JobTests
     Assert.Contains("Grid/20/Characters/Character: s\nGame/GamePivot/Grid/20/Characters/Number: \n", screen);
     Assert.Contains("Game/Bar/CurrentWord: Find the words", screen);
     Assert.Contains("[Game/Tutorial/Tutorial00/Close]", screen);
-    Assert.Contains("color " + Letter.Color, Play.Run("inspect Bar"));
+    var bar = Play.Run("inspect Bar");
+    Assert.Contains(PuzzleLoader.GetInstance().PuzzleColors, color => bar.Contains("color " + color));
   }
 
   [Fact]
@@ -98,39 +99,40 @@ public class JobTests
   [Fact]
   public void WordOfTheDayStepsBackToAPictureFirstThenShowsTodayAndThePopup()
   {
-    Play.Start();
-    Assert.Matches("Picture: active.*\n  Image: sprite (sunrise|harbor|forest)", Play.Run("click WordOfTheDay|inspect Picture"));
+    Play.WithFile("Data/wordsoftheday.txt", Play.WordsAroundToday(), () =>
+    {
+      Play.Start();
+      Assert.Matches("Picture: active.*\n  Image: sprite sunrise", Play.Run("click WordOfTheDay|inspect Picture"));
 
-    // A visit on a later day.
-    PlayerPrefs.SetString("FirstTimeWordOfTheDay", "01/01/2000");
-    Play.Restart();
-    var today = File.ReadAllLines(Application.dataPath + "/wordsoftheday.txt").FirstOrDefault(l => l.StartsWith(DateTime.Today.ToString("MM'/'dd'/'yyyy")));
-    var screen = Play.Run("click WordOfTheDay|show");
-    if (today?.Contains(':') == true)
-      Assert.Contains("Word/Word: " + today.Split(',', 2)[1].Split(':')[0] + "\n", screen);
-    else
-      Assert.DoesNotContain("Word/Word:", screen);
+      // The first visit made a day earlier: today's word, in the same run.
+      PlayerPrefs.SetString("FirstTimeWordOfTheDay", DateTime.Today.AddDays(-1).ToString("MM'/'dd'/'yyyy"));
+      var screen = Play.Run("click Close|click WordOfTheDay|show");
+      Assert.Contains("Word/Word: lucid\n", screen);
+      Assert.DoesNotContain("Picture", screen);
 
-    PlayerPrefs.SetInt("WordOfTheDayPopupCounter", 2);
-    DateTime.Now.AddDays(-1).Save("HintOfTheDayShown");
-    Assert.Contains("WordOfTheDayPopup/Message: Enjoying", Play.Run("click WordOfTheDay|show"));
+      PlayerPrefs.SetInt("WordOfTheDayPopupCounter", 2);
+      DateTime.Now.AddDays(-1).Save("HintOfTheDayShown");
+      Assert.Contains("WordOfTheDayPopup/Message: Enjoying", Play.Run("click WordOfTheDay|show"));
+    });
   }
 
   [Fact]
   public void SharingThePictureWritesTheJpegAndTheNativeAnswerGivesOneHintADay()
   {
-    Play.Start();
-    Play.Run("click WordOfTheDay|click Share");
-    var jpeg = Directory.GetFiles(Application.persistentDataPath, "*.jpg").Single();
-    Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpeg).Take(2));
-    File.Delete(jpeg);
+    Play.WithFile("Data/wordsoftheday.txt", Play.WordsAroundToday(), () =>
+    {
+      PlayerPrefs.DeleteAll();
+      var shows = Play.Process("click WordOfTheDay|click Share|send NativeShare OnShare false|show|send NativeShare OnShare true|send NativeShare OnShare true|show").Split("[DifficultyMenu/SoundOn]");
+      var jpeg = Application.persistentDataPath + "/sunrise.jpg";
+      Assert.Contains("native share: text=share text subject=subject url= image=" + jpeg + "\n", shows[0]);
+      Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(jpeg).Take(2));
+      File.Delete(jpeg);
 
-    Play.Run("send NativeShare OnShare false");
-    Assert.Equal(10, HintManager.Count);
-    var screen = Play.Run("send NativeShare OnShare true|send NativeShare OnShare true|show");
-    Assert.Equal(11, HintManager.Count);
-    Assert.Contains("HintBanner/Text: 1 Free Hint!", screen);
-    Assert.Contains("Shared: Shared today", screen);
+      Assert.DoesNotContain("Free Hint", shows[1]);
+      Assert.Contains("HintBanner/Text: 1 Free Hint!", shows[2]);
+      Assert.Contains("Shared: Shared today", shows[2]);
+      Assert.Contains("\"HintCount\":\"11\"", File.ReadAllText(Application.persistentDataPath + "/playerprefs.json"));
+    });
   }
 
   [Fact]

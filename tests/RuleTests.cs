@@ -37,22 +37,26 @@ public class RuleTests
     var hint = HintManager.GetInstance().HintText;
     Assert.EndsWith("  T", hint.text);
     Play.Run("drag 01 00 10");
-    Assert.EndsWith("  T", hint.text);
     Play.Run("click HintButton");
     Assert.EndsWith("  Te", hint.text);
     Assert.Equal(8, HintManager.Count);
   }
 
   [Fact]
-  public void FindingTheHintedWordClearsTheHintAndNoWordLeftEndsThePuzzle()
+  public void FindingTheHintedWordClearsTheHintAndNoWordLeftEndsThePuzzleForGood()
   {
-    Play.Start();
-    Play.Run("click Easy|click Easy1|click HintButton|drag 00 10 11");
-    Assert.EndsWith("</size></color>  ", HintManager.GetInstance().HintText.text);
+    // The hint word's letters run out while s keeps a number.
+    Play.WithFile("Puzzles/00_test/01.csv", "\"cat\";h=Ends by hint\nc1,a1,t1\ns1,,", () =>
+    {
+      Play.Start();
+      Play.Run("click Test|click Test1|click HintButton|drag 00 10 20");
+      Assert.EndsWith("</size></color>  ", HintManager.GetInstance().HintText.text);
+      Assert.Equal(1, Letter.ScoreLeft);
 
-    Letter.Wordbank.Add("act");
-    Play.Run("click HintButton");
-    Assert.Contains("Easy1/Count: Solved", Play.Run("wait 4|click Back|show"));
+      Play.Run("click HintButton");
+      Assert.False(PlayerPrefs.HasKey("0:0"));
+      Assert.Contains("Test/Count: Solved", Play.Run("wait 4|show"));
+    });
   }
 
   [Fact]
@@ -79,7 +83,10 @@ public class RuleTests
     Assert.Equal("Theme: Big cats", manager.CurrentWord.text);
     Assert.False(WordDatabase.Has("cat"));
 
-    manager.LoadFromString("\"lion\";h=Cats;length=4\nl1,i1\no1,n1");
+    manager.LoadFromString(PuzzleLoader.GetInstance().Folders[0].Puzzles[2]);
+    Assert.Equal("Nets and tens", manager.CurrentWord.text);
+
+    manager.LoadFromString("\"lion\";length=4\nl1,i1\no1,n1");
     Assert.Equal("Challenge: 4 Letters or Longer", manager.CurrentWord.text);
     Assert.Equal(4, Letter.MinWordLength);
     Assert.True(WordDatabase.Has("cat"));

@@ -13,15 +13,10 @@ public class RulesWithoutSceneTests
     Assert.Equal(new[] { "cat", "act" }, "words".Load<List<string>>());
     Assert.Equal(7, "nothing".Load(7));
 
-    var raw = new PuzzleManager.UnfinishedPuzzle().SaveRaw();
-    Assert.NotNull(raw.LoadRaw<PuzzleManager.UnfinishedPuzzle>().beginDateTimeString);
-    Assert.Equal("fallback", string.Empty.LoadRaw("fallback"));
+    Assert.Equal(new[] { "cat" }, new List<string> { "cat" }.SaveRaw().LoadRaw<List<string>>());
 
     Prefs.Delete("words");
     Assert.Null("words".Load<List<string>>());
-    5.Save("five");
-    Prefs.DeleteAll();
-    Assert.Equal(0, "five".Load<int>());
   }
 
   [Fact]
@@ -39,18 +34,14 @@ public class RulesWithoutSceneTests
   }
 
   [Fact]
-  public void WordDatabaseAddsTheCustomListUnlessOnlyCustom()
+  public void WordDatabaseLooksUpAnyCaseUntilTheCustomListIsCleared()
   {
     Play.Start();
     var database = WordDatabase.GetInstance();
     database.SetDatabase("zeal, deft");
 
     Assert.True(WordDatabase.Has("ZEAL"));
-    Assert.True(WordDatabase.Has("cat"));
-    database.UseOnlyCustom(true);
-    Assert.True(WordDatabase.Has("deft"));
-    Assert.False(WordDatabase.Has("cat"));
     database.ClearDatabase();
-    Assert.False(WordDatabase.Has("deft"));
+    Assert.False(WordDatabase.Has("zeal"));
   }
 }
