@@ -28,8 +28,8 @@ namespace DG.Tweening
             }
         }
 
-        public void Restart(bool includeDelay = true) { Goto(0, false); backwards = false; playing = true; }
-        public void Rewind(bool includeDelay = true) { Goto(0, false); playing = false; }
+        public void Restart(bool includeDelay) { Goto(0, false); backwards = false; playing = true; }
+        public void Rewind(bool includeDelay) { Goto(0, false); playing = false; }
         public void PlayForward() { backwards = false; playing = true; }
         public void PlayBackwards() { backwards = true; playing = true; }
 
@@ -124,11 +124,9 @@ namespace DG.Tweening
             return s;
         }
 
-        public static int Play(object target)
+        public static void Play(object target)
         {
-            var found = active.Where(t => t.target == target).ToList();
-            foreach (var t in found) t.PlayForward();
-            return found.Count;
+            foreach (var t in active.Where(t => t.target == target).ToList()) t.PlayForward();
         }
     }
 

@@ -12,24 +12,16 @@ namespace Facebook.Unity
 
     public interface IResult
     {
-        string Error { get; }
-        bool Cancelled { get; }
         string RawResult { get; }
     }
 
-    public interface IAppLinkResult : IResult
-    {
-        string Url { get; }
-    }
+    public interface IAppLinkResult : IResult { }
 
     public interface IPayResult : IResult { }
 
     class Result : IAppLinkResult, IPayResult
     {
-        public string Error { get; set; }
-        public bool Cancelled { get; set; }
         public string RawResult { get; set; }
-        public string Url => "";
     }
 
     public static class AppEventName
@@ -46,9 +38,8 @@ namespace Facebook.Unity
     {
         public static string AppId { get; set; }
 
-        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null) =>
-            Debug.Log("FB app event: " + logEvent + (valueToSum == null ? "" : " " + valueToSum)
-                + (parameters == null ? "" : " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value))));
+        public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters) =>
+            Debug.Log("FB app event: " + logEvent + " " + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)));
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback) =>
             callback(new Result { RawResult = "{\"url\":\"\",\"callback_id\":\"1\"}" });
@@ -61,11 +52,11 @@ namespace Facebook.Unity
 
         public static class Canvas
         {
-            public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
-                string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
+            public static void Pay(string product, string action, int quantity, int? quantityMin, int? quantityMax,
+                string requestId, string pricepointId, string testCurrency, FacebookDelegate<IPayResult> callback)
             {
                 Debug.Log("FB pay request: product=" + product + " action=" + action + " quantity=" + quantity);
-                callback?.Invoke(new Result { Error = "not paid", RawResult = "{\"error\":\"not paid\",\"product\":\"" + product + "\"}" });
+                callback(new Result { RawResult = "{\"error\":\"not paid\",\"product\":\"" + product + "\"}" });
             }
         }
     }
@@ -96,11 +87,12 @@ namespace Facebook.Unity.Example
 
         protected void HandleResult(IResult result)
         {
-            Status = result == null ? "Null Response" : result.RawResult;
+            Status = result.RawResult;
             LogView.AddLog(Status);
         }
     }
 
+    // Stand-in for the SDK example scenes' log view: each log line is printed.
     public static class LogView
     {
         public static void AddLog(string log) => Debug.Log("log: " + log);

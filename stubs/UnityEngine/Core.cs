@@ -31,25 +31,19 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => o != null;
-        public override bool Equals(object o) => ReferenceEquals(this, o);
-        public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go) go.DestroyTree(true);
-            else if (obj is Component c && !c.destroyed) { c.go.comps.Remove(c); c.Kill(); }
-            else if (obj != null) obj.destroyed = true;
+            ((GameObject)obj).DestroyTree(true);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            var source = original is Component c ? c.gameObject : (GameObject)(Object)original;
+            var source = ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var copy = source.CopyTree(null, map);
             foreach (var pair in map)
                 if (pair.Key is Component from) ((Component)pair.Value).CopyFields(from, map);
-            copy.name = source.name + "(Clone)";
             copy.self = source.self;
             if (copy.activeInHierarchy) GameObject.Activate(copy);
             return (T)map[original];
@@ -66,7 +60,7 @@ namespace UnityEngine
         internal bool self = true;
         public HideFlags hideFlags;
 
-        public GameObject(string name = "New Game Object")
+        public GameObject(string name)
         {
             this.name = name;
             Attach(new RectTransform());
@@ -83,7 +77,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)comps[0];
         public GameObject gameObject => this;
-        public bool activeSelf => self;
         public bool activeInHierarchy => self && !destroyed && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
@@ -119,7 +112,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => Tree().SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => Tree().SelectMany(g => g.comps).OfType<T>().ToArray();
 
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName, object value)
         {
             foreach (var b in comps.OfType<MonoBehaviour>().ToList()) b.Call(methodName, value);
         }
@@ -157,7 +150,6 @@ namespace UnityEngine
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 
         internal void Kill()
@@ -175,7 +167,7 @@ namespace UnityEngine
                 {
                     var v = f.GetValue(from);
                     if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
-                    else if (v is Events.UnityEventBase e) v = e.Copy();
+                    else if (v is Events.UnityEvent e) v = e.Copy();
                     f.SetValue(this, v);
                 }
         }
@@ -266,17 +258,16 @@ namespace UnityEngine
             get => (parentT == null ? Vector3.zero : parentT.position) + localPosition;
             set => localPosition = value - (parentT == null ? Vector3.zero : parentT.position);
         }
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public Transform root => parentT == null ? this : parentT.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
-        public int GetSiblingIndex() => parentT == null ? Player.roots.IndexOf(go) : parentT.children.IndexOf(this);
+        public int GetSiblingIndex() => parentT.children.IndexOf(this);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetSiblingIndex(int index)
         {
-            if (parentT == null) return;
             parentT.children.Remove(this);
             parentT.children.Insert(Math.Min(index, parentT.children.Count), this);
         }

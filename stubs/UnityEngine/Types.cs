@@ -1,5 +1,6 @@
 // Stand-in for Unity's value types, static services (Random, Time, Application, Screen,
-// PlayerPrefs, Debug, Resources), assets and IMGUI: only the members the game calls.
+// PlayerPrefs, Debug, Resources), assets, IMGUI and Unity Analytics (events are printed): only
+// the members the game calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +18,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 
@@ -37,8 +37,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public float width, height;
+        public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
     }
 
     public struct Color
@@ -106,7 +106,7 @@ namespace UnityEngine
 
         static void Write() => File.WriteAllText(file, JsonSerializer.Serialize(Values));
         public static void SetString(string key, string value) { Values[key] = value; Write(); }
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key) => Values.TryGetValue(key, out var v) ? v : "";
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
@@ -161,7 +161,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
+        public Color color;
     }
 
     public static class Resources

@@ -9,25 +9,19 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        internal abstract UnityEventBase Copy();
-    }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
         public void Invoke() { foreach (var call in calls.ToArray()) call(); }
-        internal override UnityEventBase Copy() => new UnityEvent { calls = new List<UnityAction>(calls) };
+        internal UnityEvent Copy() => new UnityEvent { calls = new List<UnityAction>(calls) };
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
         public void Invoke(T0 arg0) { foreach (var call in calls.ToArray()) call(arg0); }
-        internal override UnityEventBase Copy() => new UnityEvent<T0> { calls = new List<UnityAction<T0>>(calls) };
     }
 }
 
@@ -45,7 +39,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; }
     }
 
     public class BaseEventData
@@ -72,12 +66,11 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
 
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        public static void Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             var handlers = target.GetComponents<T>();
             foreach (var handler in handlers)
                 if (!(handler is Behaviour b) || b.enabled) functor(handler, eventData);
-            return handlers.Length > 0;
         }
     }
 
@@ -160,8 +153,8 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, disabledColor;
-        public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
+        public Color disabledColor;
+        public static ColorBlock defaultColorBlock => new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
     }
 
     public class Button : Behaviour, IPointerClickHandler, ISubmitHandler
