@@ -41,10 +41,12 @@ public static class Play
     }
   }
 
+  // A day from today as the words-of-the-day file and its Prefs keys write it, e.g. 03/07/2024.
+  public static string Day(int days) => DateTime.Today.AddDays(days).ToString("MM'/'dd'/'yyyy");
+
   // Words of the day dated around today: a picture two days back, then two words.
   public static string WordsAroundToday()
   {
-    string Day(int days) => DateTime.Today.AddDays(days).ToString("MM'/'dd'/'yyyy");
     return Day(-2) + ",sunrise.png\n" + Day(-1) + ",serene:calm\n" + Day(0) + ",lucid:clear";
   }
 

@@ -105,7 +105,7 @@ public class JobTests
       Assert.Matches("Picture: active.*\n  Image: sprite sunrise", Play.Run("click WordOfTheDay|inspect Picture"));
 
       // The first visit made a day earlier: today's word, in the same run.
-      PlayerPrefs.SetString("FirstTimeWordOfTheDay", DateTime.Today.AddDays(-1).ToString("MM'/'dd'/'yyyy"));
+      PlayerPrefs.SetString("FirstTimeWordOfTheDay", Play.Day(-1));
       var screen = Play.Run("click Close|click WordOfTheDay|show");
       Assert.Contains("Word/Word: lucid\n", screen);
       Assert.DoesNotContain("Picture", screen);
@@ -162,8 +162,9 @@ public class JobTests
   public void BackgroundFitsTheScreenShape(string width, string height, string sprite, string scale, string size, string x)
   {
     Play.Start("-screen-width", width, "-screen-height", height);
-    Assert.Contains("localScale " + scale, Play.Run("inspect Background"));
-    Assert.Contains("sprite " + sprite, Play.Run("inspect Background"));
+    var background = Play.Run("inspect Background");
+    Assert.Contains("localScale " + scale, background);
+    Assert.Contains("sprite " + sprite, background);
     Assert.Contains("sizeDelta " + size, Play.Run("inspect Difficulties"));
     Assert.Contains("anchoredPosition " + x, Play.Run("inspect SoundOn"));
   }
