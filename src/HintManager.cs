@@ -228,7 +228,7 @@ public class HintManager : Singleton<HintManager>
             }
 
             GetNewHint(currentHint.GetIndex());
-            PuzzleManager.SavePuzzle();
+            if (currentHint != null) PuzzleManager.SavePuzzle();
         }
     }
 

@@ -60,6 +60,19 @@ public class RuleTests
   }
 
   [Fact]
+  public void TracingAnotherWordThatUsesUpTheHintEndsThePuzzleForGood()
+  {
+    // "act" uses up the hinted word's letters and no hint word is left while s keeps a number.
+    Play.WithFile("Puzzles/00_test/01.csv", "\"cat\";headline=Ends by another word\nc1,a1\nt1,s1", () =>
+    {
+      Play.Start();
+      Play.Run("click Test|click Test1|click HintButton|drag 10 00 01");
+      Assert.False(PlayerPrefs.HasKey("0:0"));
+      Assert.Contains("Test/Count: Solved", Play.Run("wait 4|show"));
+    });
+  }
+
+  [Fact]
   public void SolvedPuzzlesStaySolvedAfterARestartAndCountOnce()
   {
     Play.Start();
