@@ -77,7 +77,7 @@ public class JobTests
     var screen = Play.Run("click Easy|click Easy1|click HintButton|click HintButton|show");
     Assert.Contains("HintText: <color=white><size=42>Hint:</size></color>  Ca\n", screen);
     Assert.Contains("Hint (8)", screen);
-    Assert.Equal(8, PlayerPrefs.GetInt("HintCount"));
+    Assert.Equal(8, PlayerPrefs.GetInt("HintCount", 0));
 
     HintManager.Count = 0;
     Assert.Contains("Store/Message: Get more hints", Play.Run("click HintButton|show"));

@@ -108,7 +108,7 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; Write(); }
         public static string GetString(string key) => Values.TryGetValue(key, out var v) ? v : "";
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
+        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { Values.Remove(key); Write(); }
         public static void DeleteAll() { Values.Clear(); Write(); }
