@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Applies Letter.Color to this Image whenever GetPuzzleColor.Event is raised; every instance
-/// subscribes once in Awake.
+/// subscribes once in Awake and leaves at OnDestroy.
 /// </summary>
 public class GetPuzzleColor : MonoBehaviour
 {
@@ -15,6 +15,11 @@ public class GetPuzzleColor : MonoBehaviour
     {
         this.image = this.GetComponent<Image>();
         GetPuzzleColor.Event += new System.Action(this.Get);
+    }
+
+    protected void OnDestroy()
+    {
+        GetPuzzleColor.Event -= new System.Action(this.Get);
     }
 
     private void Get()

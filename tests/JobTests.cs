@@ -40,6 +40,11 @@ public class JobTests
     Assert.Contains("[Game/Tutorial/Tutorial00/Close]", screen);
     var bar = Play.Run("inspect Bar");
     Assert.Contains(PuzzleLoader.GetInstance().PuzzleColors, color => bar.Contains("color " + color));
+
+    // The colour reaches the bar of a scene loaded again.
+    Play.Restart();
+    bar = Play.Run("click Easy|click Easy1|inspect Bar");
+    Assert.Contains(PuzzleLoader.GetInstance().PuzzleColors, color => bar.Contains("color " + color));
   }
 
   [Fact]

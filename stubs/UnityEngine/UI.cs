@@ -112,7 +112,9 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : Behaviour
     {
-        public Color color = Color.white;
+        Color _color = Color.white;
+        // As in Unity, where the setter reaches the native object, a destroyed Graphic throws.
+        public Color color { get => _color; set { if (destroyed) throw new System.InvalidOperationException("The object of type " + GetType().Name + " has been destroyed but you are still trying to access it."); _color = value; } }
         public bool raycastTarget = true;
         public RectTransform rectTransform => (RectTransform)transform;
 
