@@ -226,13 +226,14 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 
 	/// <summary>
 	/// While every line after the first ends in a comma, strips one trailing character from every
-	/// line and repeats; e.g. "1,2,\n3,\n" becomes "1,2\n3\n". An empty line makes Last() throw.
+	/// line and repeats; e.g. "1,2,\n3,\n" becomes "1,2\n3\n". A single line is kept as it is; an
+	/// empty line makes Last() throw.
 	/// </summary>
 	static string Rescale(string csv)
 	{
 		var lines = csv.Trim().Split('\n');
 
-		var endOfLine = true;
+		var endOfLine = lines.Length > 1;
 		for (int k = 1; k < lines.Length; k++)
 		{
 			var line = lines[k];

@@ -223,7 +223,7 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
                 string wordData = days[i].Substring(splitPosition + 1, days[i].Length - 1 - splitPosition);
                 wordsByDay[date] = wordData;
                 // The first line sets the earliest date the picture search can reach.
-                if (i == 0) firstDate = DateTime.Parse(date);
+                if (i == 0) firstDate = DateTime.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {
