@@ -54,11 +54,11 @@ public class AudioManager : Singleton<AudioManager> {
     }
 
     public static void Play (string clip) {
-        Singleton<AudioManager>.GetInstance ().PlayLocal (clip);
+        GetInstance ().PlayLocal (clip);
     }
 
     public static void PlayCorrectWord () {
-        Singleton<AudioManager>.GetInstance ().PlayCorrectWordInstanced ();
+        GetInstance ().PlayCorrectWordInstanced ();
     }
 
     private void PlayCorrectWordInstanced () {

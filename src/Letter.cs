@@ -169,7 +169,7 @@ public class Letter : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, 
 
   private static void ShowWord()
   {
-    Singleton<PuzzleManager>.GetInstance().CurrentWord.text = Letter.Spell(Letter.sequence);
+    PuzzleManager.GetInstance().CurrentWord.text = Letter.Spell(Letter.sequence);
   }
 
   /// <summary>
@@ -178,7 +178,7 @@ public class Letter : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, 
   /// </summary>
   private static void Submit(List<Letter> letters)
   {
-    var manager = Singleton<PuzzleManager>.GetInstance();
+    var manager = PuzzleManager.GetInstance();
     var word = Letter.Spell(letters);
     manager.CurrentWord.text = Letter.CustomPuzzleName;
 
@@ -211,7 +211,7 @@ public class Letter : MonoBehaviour, IPointerDownHandler, IPointerEnterHandler, 
     }
     else
     {
-      Singleton<HintManager>.GetInstance().FoundWord(word);
+      HintManager.GetInstance().FoundWord(word);
     }
   }
 }

@@ -328,7 +328,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 				button.onClick.AddListener(() => Letter.Color = curColor);
 				button.onClick.AddListener(() =>
 				{
-					if (!Singleton<PuzzleManager>.GetInstance().GamePivot.gameObject.activeInHierarchy)
+					if (!PuzzleManager.GetInstance().GamePivot.gameObject.activeInHierarchy)
 					{
 						AudioManager.Play("1_button");
 					}
@@ -422,7 +422,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 		});
 
 		// Button names are folder name plus 1-based number, so Value + 2 is the next puzzle.
-		var nextPuzzleButton = Singleton<PuzzleLoader>.GetInstance().PuzzlesParent.Find(_lastDifficulty.transform.parent.gameObject.name + (_last.Value + 2));
+		var nextPuzzleButton = GetInstance().PuzzlesParent.Find(_lastDifficulty.transform.parent.gameObject.name + (_last.Value + 2));
 		if (nextPuzzleButton != null)
 		{
 			PuzzleManager.NextPuzzle = nextPuzzleButton.GetComponent<Button>();
@@ -444,7 +444,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 
 		// After the count grows, count + 1 names the first unsolved puzzle; finding none means the
 		// whole difficulty is finished.
-		var curNextPuzzle = Singleton<PuzzleLoader>.GetInstance().PuzzlesParent.Find(_lastDifficulty.transform.parent.gameObject.name + (_solvedCount[_last.Key] + 1));
+		var curNextPuzzle = GetInstance().PuzzlesParent.Find(_lastDifficulty.transform.parent.gameObject.name + (_solvedCount[_last.Key] + 1));
 		if (curNextPuzzle != null)
 		{
 			PuzzleManager.NextPuzzle = curNextPuzzle.GetComponent<Button>();
@@ -459,11 +459,11 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 			Debug.Log("Achievement saved");
 		}
 
-		if (Singleton<PuzzleLoader>.GetInstance().PuzzlesParent.localPosition.y < (_solvedCount[_last.Key] - 7) * 147)
+		if (GetInstance().PuzzlesParent.localPosition.y < (_solvedCount[_last.Key] - 7) * 147)
 		{
-			Vector3 pos = Singleton<PuzzleLoader>.GetInstance().PuzzlesParent.localPosition;
+			Vector3 pos = GetInstance().PuzzlesParent.localPosition;
 			pos.y = (_solvedCount[_last.Key] - 7) * 147;
-			Singleton<PuzzleLoader>.GetInstance().PuzzlesParent.localPosition = pos;
+			GetInstance().PuzzlesParent.localPosition = pos;
 		}
 
 		_solved.Add(_last);
@@ -475,13 +475,13 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 		if (PuzzleManager.NextPuzzle == null)
 		{
 			_lastDifficulty.text = "Solved";
-			if (_last.Key < Singleton<PuzzleLoader>.GetInstance().Folders.Length - 1)
+			if (_last.Key < GetInstance().Folders.Length - 1)
 			{
-				Singleton<PuzzleLoader>.GetInstance().DifficultyParent.Find(Singleton<PuzzleLoader>.GetInstance().Folders[_last.Key + 1].Name).GetComponent<Button>().interactable = true;
+				GetInstance().DifficultyParent.Find(GetInstance().Folders[_last.Key + 1].Name).GetComponent<Button>().interactable = true;
 			}
 		}
 
-		Singleton<PuzzleLoader>.GetInstance().OnDestroy();
+		GetInstance().OnDestroy();
 	}
 
 	public static string GetLastPuzzleId()

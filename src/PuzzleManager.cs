@@ -254,9 +254,9 @@ public class PuzzleManager : Singleton<PuzzleManager>
     var settings = data.Trim().Trim(',').Replace("\"", string.Empty).Split(new char[] { ';' }, 2);
 
     // The same word list feeds both the hints and the custom dictionary.
-    Singleton<HintManager>.GetInstance().Load(settings[0]);
-    Singleton<WordDatabase>.GetInstance().SetDatabase(settings[0]);
-    Singleton<WordDatabase>.GetInstance().UseOnlyCustom(false);
+    HintManager.GetInstance().Load(settings[0]);
+    WordDatabase.GetInstance().SetDatabase(settings[0]);
+    WordDatabase.GetInstance().UseOnlyCustom(false);
 
     if (settings.Length == 1)
       return;
@@ -284,12 +284,12 @@ public class PuzzleManager : Singleton<PuzzleManager>
       switch (opt[0].Trim())
       {
         case "useHintsAsDictionary":
-          Singleton<WordDatabase>.GetInstance().UseOnlyCustom(true);
+          WordDatabase.GetInstance().UseOnlyCustom(true);
           break;
         case "title":
         case "t":
           Letter.CustomPuzzleName = opt[1].Trim();
-          Singleton<WordDatabase>.GetInstance().UseOnlyCustom(true);
+          WordDatabase.GetInstance().UseOnlyCustom(true);
           // "Theme: " is added only if the title does not already mention a theme, in any case.
           if (!Letter.CustomPuzzleName.ToLower().Contains("theme"))
             Letter.CustomPuzzleName = "Theme: " + Letter.CustomPuzzleName;
@@ -334,7 +334,7 @@ public class PuzzleManager : Singleton<PuzzleManager>
     // Letter state is static, so every puzzle must reset it here before spawning.
     Letter.Wordbank = new List<string>();
 
-    Singleton<WordDatabase>.GetInstance().ClearDatabase();
+    WordDatabase.GetInstance().ClearDatabase();
 
     this.CurrentWord.text = string.Empty;
     this.Wordbank.text = "<color=white><size=42>Wordbank:  </size></color>";
@@ -404,14 +404,14 @@ public class PuzzleManager : Singleton<PuzzleManager>
 
   public static void SavePuzzle()
   {
-    Singleton<HintManager>.GetInstance().SaveHint();
+    HintManager.GetInstance().SaveHint();
     Prefs.Save(PuzzleManager.SavedPuzzle, PuzzleLoader.GetLastPuzzleId());
   }
 
   public static void GameEnd()
   {
-    Singleton<PuzzleManager>.GetInstance().CurrentWord.text = string.Empty;
-    Singleton<PuzzleManager>.GetInstance().gameEndSequence.Restart(true);
+    GetInstance().CurrentWord.text = string.Empty;
+    GetInstance().gameEndSequence.Restart(true);
     // Finished puzzles lose their saved progress, so replaying starts fresh.
     Prefs.Delete(PuzzleLoader.GetLastPuzzleId());
   }

@@ -36,9 +36,9 @@ public class WordDatabase : Singleton<WordDatabase>
 
   public static bool Has(string word)
   {
-    if(Singleton<WordDatabase>.GetInstance().onlyCustom)
-      return Singleton<WordDatabase>.GetInstance().customDatabase != null && Singleton<WordDatabase>.GetInstance().customDatabase.Contains(word.ToLower());
+    if(GetInstance().onlyCustom)
+      return GetInstance().customDatabase != null && GetInstance().customDatabase.Contains(word.ToLower());
     // The custom list adds to the main dictionary unless only the custom list is in use.
-    return (Singleton<WordDatabase>.GetInstance().customDatabase != null && Singleton<WordDatabase>.GetInstance().customDatabase.Contains(word.ToLower())) || Singleton<WordDatabase>.GetInstance().database.Contains(word.ToLower());
+    return (GetInstance().customDatabase != null && GetInstance().customDatabase.Contains(word.ToLower())) || GetInstance().database.Contains(word.ToLower());
   }
 }
