@@ -37,7 +37,7 @@ public class BackgroundChooser : MonoBehaviour {
     // End area for adjustment by background aspect ratio -------
 
     void Awake() {
-        float reportedAspectRatio = (float) Screen.width / (float) Screen.height;
+        float reportedAspectRatio = (float) Screen.width / Screen.height;
 
         // The comparison uses exact float equality: 1080x1920 gives 0.5625, which equals 9/16, and
         // 768x1024 gives 0.75, while a 1080x2340 screen matches neither.

@@ -14,12 +14,12 @@ public class GetPuzzleColor : MonoBehaviour
     protected void Awake()
     {
         this.image = this.GetComponent<Image>();
-        GetPuzzleColor.Event += new System.Action(this.Get);
+        GetPuzzleColor.Event += this.Get;
     }
 
     protected void OnDestroy()
     {
-        GetPuzzleColor.Event -= new System.Action(this.Get);
+        GetPuzzleColor.Event -= this.Get;
     }
 
     private void Get()

@@ -84,7 +84,7 @@ public class Hint
         {
             var letter = Letters[index++];
             if (HintManager.GetInstance().HighlightHints)
-                letter.Image.color = Color.Lerp(Color.red, Color.magenta, (float)index / (float)Word.Length);
+                letter.Image.color = Color.Lerp(Color.red, Color.magenta, (float)index / Word.Length);
             return letter;
         }
         return null;

@@ -13,9 +13,7 @@ public static class Prefs
 		StringWriter rawString = new StringWriter();
 		XmlSerializer xmlSerializer = new XmlSerializer(instance.GetType());
 		xmlSerializer.Serialize(rawString, instance);
-		string raw = rawString.ToString();
-
-		PlayerPrefs.SetString(name, raw);
+		PlayerPrefs.SetString(name, rawString.ToString());
 	}
 
 	public static string SaveRaw<T>(this T instance)

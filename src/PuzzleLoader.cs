@@ -338,7 +338,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 				button.onClick.AddListener(() => _last = curKvp);
 				button.onClick.AddListener(() => _lastText = curText);
 				button.onClick.AddListener(() => manager.LoadFromString(data));
-				button.onClick.AddListener(() => PuzzlesParent.root.gameObject.gameObject.SetActive(false));
+				button.onClick.AddListener(() => PuzzlesParent.root.gameObject.SetActive(false));
 				button.onClick.AddListener(() => GetPuzzleColor.Event.Invoke());
 
 				// Unlocks puzzles up to the solved count, e.g. 3 solved enables buttons 1 to 4.

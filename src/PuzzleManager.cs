@@ -222,7 +222,7 @@ public class PuzzleManager : Singleton<PuzzleManager>
     // The first line holds the settings; the rest is the grid, one comma-separated row per line. A
     // file with no newline makes rows[1] throw.
     var rows = csvFile.Split(new char[] { '\n' }, 2);
-    var data = rows[1].Trim().Split(new char[] { '\n' }).Select<string, string[]>(t => t.Split(new char[] { ',' })).ToArray();
+    var data = rows[1].Trim().Split(new char[] { '\n' }).Select(t => t.Split(new char[] { ',' })).ToArray();
 
     // Grids five or more columns wide get 4% larger letters.
     float spacingMultiplyer = data[0].Length >= 5 ? 1.04f : 1;
@@ -448,7 +448,7 @@ public class PuzzleManager : Singleton<PuzzleManager>
     this.GridLayoutGroup.enabled = false;
     yield return null;
 
-    var t = sequence.Select<Letter, Transform>((l) => l.transform).ToList();
+    var t = sequence.Select((l) => l.transform).ToList();
     List<int> indexes = new List<int>();
 
     var position = Vector3.zero;

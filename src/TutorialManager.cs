@@ -33,6 +33,6 @@ public class TutorialManager : MonoBehaviour
   void Awake()
   {
     // Level names must be unique, or ToDictionary throws in Awake.
-    this.tutorialDic = this.tutorials.ToDictionary<Tutorial, string, GameObject>(t => t.level, t => t.panel);
+    this.tutorialDic = this.tutorials.ToDictionary(t => t.level, t => t.panel);
   }
 }
