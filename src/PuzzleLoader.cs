@@ -345,12 +345,12 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 				button.interactable = AllUnlocked || (!_solvedCount.ContainsKey(i) ? j == 0 : j <= _solvedCount[i]);
 			}
 
-			var DBText = difficulty.GetChild(1).GetComponent<Text>();
-			Button removeThisButton = difficulty.GetComponent<Button>();
-			removeThisButton.colors = colors;
+			var difficultyText = difficulty.GetChild(1).GetComponent<Text>();
+			Button difficultyButton = difficulty.GetComponent<Button>();
+			difficultyButton.colors = colors;
 			// A difficulty is enabled only when the previous one was fully solved; the first is
 			// always enabled.
-			removeThisButton.interactable = AllUnlocked || activate;
+			difficultyButton.interactable = AllUnlocked || activate;
 
 			// Clamps a saved count that is higher than the folder's current puzzle count.
 			if (_solvedCount.ContainsKey(i) && _solvedCount[i] > puzzles.Length)
@@ -365,7 +365,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 				difficulty.GetChild(1).GetComponent<Text>().text = "Solved";
 			}
 
-			removeThisButton.onClick.AddListener(() =>
+			difficultyButton.onClick.AddListener(() =>
 			{
 				AudioManager.Play("1_button");
 
@@ -396,7 +396,7 @@ public class PuzzleLoader : Singleton<PuzzleLoader>
 				PuzzlesParent.root.gameObject.SetActive(true);
 				DifficultyParent.root.gameObject.SetActive(false);
 
-				_lastDifficulty = DBText;
+				_lastDifficulty = difficultyText;
 			});
 		}
 		// Restores a time-based seed so gameplay randomness does not repeat.

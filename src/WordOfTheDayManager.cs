@@ -7,11 +7,8 @@ using UnityEngine.UI;
 
 public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
 {
-    /// <summary>
-    /// These strings are Prefs keys, not dates.
-    /// </summary>
-    static string lastShownHintDateTimeString = "HintOfTheDayShown";
-    static string lastAwardedHintDateTimeString = "HintOfTheDayAwarded";
+    static string lastShownHintKey = "HintOfTheDayShown";
+    static string lastAwardedHintKey = "HintOfTheDayAwarded";
 
     public TextAsset WordsOfTheDayDatabase;
     public GameObject wordRootObject, illustrationRootObject;
@@ -56,7 +53,7 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
             if (Instance) Instance.LayoutShareObjects(true);
 
             lastAwardedHintDateTime = DateTime.Now;
-            Prefs.Save(lastAwardedHintDateTime, lastAwardedHintDateTimeString);
+            Prefs.Save(lastAwardedHintDateTime, lastAwardedHintKey);
         }
     }
 
@@ -117,11 +114,11 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
     private bool IsPopup()
     {
         
-        // A popcount of 0 turns the popup off. The counter grows only on days the word has not
-        // been shown, and the popup appears only when it equals popupClickCount exactly.
+        // A popupClickCount of 0 turns the popup off. The counter grows only on days the word has
+        // not been shown, and the popup appears only when it equals popupClickCount exactly.
         if (popupClickCount > 0)
         {
-            DateTime lastShownHintDateTime = Prefs.Load(lastShownHintDateTimeString, default(DateTime));
+            DateTime lastShownHintDateTime = Prefs.Load(lastShownHintKey, default(DateTime));
             if (!ConvertDateToString(lastShownHintDateTime).Equals(ConvertDateToString(DateTime.Now)))
             {
                 int count = PlayerPrefs.GetInt("WordOfTheDayPopupCounter", 0);
@@ -139,7 +136,7 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
     void ShowWordForDate(string dateString)
     {
         lastShownHintDateTime = DateTime.Now;
-        Prefs.Save(lastShownHintDateTime, lastShownHintDateTimeString);
+        Prefs.Save(lastShownHintDateTime, lastShownHintKey);
 
         LayoutShowObjects(true);
 
@@ -231,11 +228,11 @@ public class WordOfTheDayManager : Singleton<WordOfTheDayManager>
             }
         }
 
-        lastShownHintDateTime = Prefs.Load(lastShownHintDateTimeString, DateTime.MinValue);
+        lastShownHintDateTime = Prefs.Load(lastShownHintKey, DateTime.MinValue);
         LayoutShowObjects(lastShownHintDateTime.Date == DateTime.Now.Date);
         StartCoroutine("CheckForDateChange");
 
-        lastAwardedHintDateTime = Prefs.Load(lastAwardedHintDateTimeString, DateTime.MinValue);
+        lastAwardedHintDateTime = Prefs.Load(lastAwardedHintKey, DateTime.MinValue);
         LayoutShareObjects(lastAwardedHintDateTime.Date == DateTime.Now.Date);
     }
 
